@@ -1,0 +1,6 @@
+public enum AttackStateType {
+    None,
+    SlowDown,
+    Freeze,
+    ED
+}

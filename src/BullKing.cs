@@ -1,0 +1,14 @@
+using UnityEngine;
+
+public class BullKing : Enemy
+{
+
+    public override void Init()
+    {
+        _nav.Init(fixedSpeed);
+        _die = false;
+
+        _matterTime = 3;
+    }
+
+}

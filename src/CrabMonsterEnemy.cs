@@ -1,0 +1,13 @@
+using UnityEngine;
+
+public class CrabMonsterEnemy : Enemy
+{
+    public override void Init()
+    {
+        _nav.Init(fixedSpeed);
+        _die = false;
+
+        _matterTime = 3;
+    }
+
+}

@@ -1,0 +1,16 @@
+using UnityEngine;
+
+public class Rabbit : Enemy
+{
+    public override void Init()
+    {
+        _nav.Init(fixedSpeed);
+        _die = false;
+        _poolKey = "Rabbit";
+        _matterTime = 1;
+        // 因为对象池的问题要重置一下组件
+        _nav.enabled = true;
+        _anima.SetBool("die", false);
+    }
+
+}

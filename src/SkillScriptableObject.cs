@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class SkillScriptableObject : ScriptableObject
+{
+    public GameObject model;
+}
