@@ -19,10 +19,10 @@ public class Aex : Figure
         _skillList = new List<GameObject>();
 
         _animator = GetComponent<Animator>();
-        attackNum = CalculateAttackNum(figure);
         strength = figure.strength;
         agrle = figure.agrle;
         intelligence = figure.intelligence;
+        attackNum = CalculateAttackNum(figure);
         attackSpeed = 1;
         activeGroup = false;
         items = new BackpackItem[5];

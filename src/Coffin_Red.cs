@@ -19,7 +19,7 @@ public class Coffin_Red : Figure
     public override void Init()
     {
         _transform = transform;
-        _pool1 = new Pool<GameObject>(bullet1);
+        _pool1 = new Pool<GameObject>(bullet1, 0);
         _bulletList = new List<GameObject>();
         _skillCoolingTime = 15;
         _skillCurTime = 15;

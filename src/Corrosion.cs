@@ -23,7 +23,7 @@ public class Corrosion : Figure
         _edPercent = .05f;
         _edPercentTime = 1;
 
-        _pool1 = new Pool<GameObject>(bullet1);
+        _pool1 = new Pool<GameObject>(bullet1, 0);
         _bulletList = new List<GameObject>();
 
         //计算

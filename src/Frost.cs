@@ -13,7 +13,7 @@ public class Frost : Figure
     public override void Init()
     {
         _transform = transform;
-        _pool1 = new Pool<GameObject>(bullet1);
+        _pool1 = new Pool<GameObject>(bullet1, 0);
         _bulletList = new List<GameObject>();
 
         _slowDownPercent = .9f;

@@ -485,7 +485,7 @@ public class UIFigureInfo : UIBase, IPointerDownHandler, IPointerEnterHandler, I
 
                 if (Time.time - _clickTime < 0.5f)
                 {
-                    if (_curFigure.items.Length > index && _curFigure.items[index] != null && _curFigure.items[index].itemType == ItemType.Equi)
+                    if (_curFigure.items.Length > index && _curFigure.items[index] != null && _curFigure.items[index].itemType == ItemType.Equipment)
                     {
                         UIEquiInfoPlane.Show((EquiBackpackItem)_curFigure.items[index]);
                     }
@@ -513,7 +513,7 @@ public class UIFigureInfo : UIBase, IPointerDownHandler, IPointerEnterHandler, I
             if (onClickObj.name.Equals("FigureBackpackItem"))
             {
                 int index = onClickObj.transform.GetSiblingIndex();
-                if (_curFigure.items.Length > index && _curFigure.items[index] != null && _curFigure.items[index].itemType == ItemType.Equi)
+                if (_curFigure.items.Length > index && _curFigure.items[index] != null && _curFigure.items[index].itemType == ItemType.Equipment)
                 {
                     UIEquiInfoPlane.Show((EquiBackpackItem)_curFigure.items[index]);
                 }

@@ -1,6 +1,6 @@
 using UnityEngine;
 
-public enum ItemType { Equipment, Card, Coin, ShopEquip }
+public enum ItemType { Equipment, Card, Coin, ShopEquip, Figure }
 
 public class WorldItemScriptableObject : ScriptableObject
 {

@@ -1,6 +1,0 @@
-using UnityEngine;
-
-public enum ItemType {
-    Equipment,
-    Card,
-}
