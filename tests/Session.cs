@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Linq;
 using UnityEngine;
 using Xunit;
 
@@ -34,6 +35,23 @@ public abstract class Session : IDisposable
     }
 
     protected string Show(string name = null) => Do(name == null ? "show" : "show " + name);
+
+    /// <summary>From the menu into a game whose lucky panel has started the waves.</summary>
+    protected void StartGame() => Do("click btn3", "wait 1");
+
+    protected static FigureScriptableObject Card(string name) =>
+        FigureManager.n_Card_BackpackItemGroup.Concat(FigureManager.r_Card_BackpackItemGroup)
+            .Concat(FigureManager.sr_Card_BackpackItemGroup).Concat(FigureManager.ssr_Card_BackpackItemGroup)
+            .First(card => card.figureName == name);
+
+    /// <summary>Puts the card in the backpack, taps the ground and builds it there.</summary>
+    protected Figure Place(string name, float x, float z)
+    {
+        UIBackpack.Push(new FigureBackpackItem(Card(name)), ItemType.Card);
+        int slot = Array.FindIndex(UIBackpack.GetBackpackItems(), item => item is FigureBackpackItem card && card.figure.figureName == name);
+        Do($"tap {x} {z}", $"click Build/cardBtn{slot + 1}");
+        return GameData.pushFigures.LastOrDefault(f => f.figure.figureName == name);
+    }
 
     public void Dispose()
     {
