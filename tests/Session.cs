@@ -44,13 +44,14 @@ public abstract class Session : IDisposable
             .Concat(FigureManager.sr_Card_BackpackItemGroup).Concat(FigureManager.ssr_Card_BackpackItemGroup)
             .First(card => card.figureName == name);
 
-    /// <summary>Puts the card in the backpack, taps the ground and builds it there.</summary>
+    /// <summary>Puts the card in the backpack, taps the ground and builds it there; null if refused.</summary>
     protected Figure Place(string name, float x, float z)
     {
+        int count = GameData.pushFigures.Count;
         UIBackpack.Push(new FigureBackpackItem(Card(name)), ItemType.Card);
         int slot = Array.FindIndex(UIBackpack.GetBackpackItems(), item => item is FigureBackpackItem card && card.figure.figureName == name);
         Do($"tap {x} {z}", $"click Build/cardBtn{slot + 1}");
-        return GameData.pushFigures.LastOrDefault(f => f.figure.figureName == name);
+        return GameData.pushFigures.Count > count ? GameData.pushFigures.Last() : null;
     }
 
     public void Dispose()
