@@ -60,3 +60,61 @@ public class CombatTests : Session
         Assert.True(EnemyManager.enemyTypesPool["Rabbit"].Count() > 0);
     }
 }
+
+public class FigurePanelTests : Session
+{
+    [Fact]
+    public void TappingAFigureShowsItsPanelsAndTappingElsewhereHidesThem()
+    {
+        StartGame();
+        Place("Frost", 2, 3);
+        string shown = Do("tap 2 3", "show");
+        Assert.Contains("FigureInfo/figureName: Frost", shown);
+        Assert.Contains("FigureInfo/attack: 30-30", shown);
+        Assert.Contains("FigureInfo/intelligence: 30", shown);
+        Assert.Contains("FigureInfo/mainAttribute [MainIntelligence]", shown);
+        Assert.Contains("FigureInfo/start/star#0 [Star]", shown);
+        Assert.DoesNotContain("star#1", shown);
+        Assert.Contains("FigureBackpackItem#2 [Unlock]", shown);
+        Assert.Contains("FigureBackpackItem#3 [Lock]", shown);
+        Assert.Contains("DrawHalfCycle: RGBA(1, 1, 1, 1) at (2.00, 0.00, 3.00)", shown);
+
+        Assert.Contains("FigureInfoPlane/physical1: 100", Do("click FigureInfo/infoBtn", "show"));
+        shown = Do("click FigureInfo/groupBtn", "show");
+        Assert.Contains("GroupPlane/groupName: 冰蚀", shown);
+        Assert.DoesNotContain("FigureInfoPlane/", shown);
+
+        shown = Do("tap -8 8", "show");
+        Assert.DoesNotContain("FigureInfo/", shown);
+        Assert.DoesNotContain("GroupPlane/", shown);
+    }
+
+    [Fact]
+    public void MoveTakesTheFigureToAFreeCellOnly()
+    {
+        StartGame();
+        Figure frost = Place("Frost", 2, 3);
+        Place("Corrosion", 3, 3);
+        Do("tap 2 3", "click FigureInfo/moveBtn", "tap -2 5");
+        Assert.Equal(new Vector3(-2, 0, 5), frost.transform.position);
+        Assert.Equal(new Vector3(-2, 0, 5), frost.buildPos);
+
+        Do("tap -2 5", "click FigureInfo/moveBtn", "tap 3.6 3");
+        Assert.Equal(new Vector3(-2, 0, 5), frost.transform.position);
+        Assert.Equal(Color.red, Object.FindObjectsOfType<MeshRenderer>(true).First(r => r.name == "BuildBox(Clone)").material.color);
+    }
+
+    [Fact]
+    public void SellingPaysBackByQualityAndStarsFreesPopulationAndEndsTheGroup()
+    {
+        StartGame();
+        Place("Frost", 2, 3);
+        Figure corrosion = Place("Corrosion", 3, 3);
+        Assert.True(corrosion.activeGroup);
+        string shown = Do("tap 2 3", "click FigureInfo/sellBtn", "show");
+        Assert.Contains($"coinText: {900 + 80}", shown);
+        Assert.Contains("population: 1/5", shown);
+        Assert.DoesNotContain("Frost(Clone)", shown);
+        Assert.False(corrosion.activeGroup);
+    }
+}
