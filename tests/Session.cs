@@ -36,6 +36,9 @@ public abstract class Session : IDisposable
 
     protected string Show(string name = null) => Do(name == null ? "show" : "show " + name);
 
+    /// <summary>A new object in the loaded scene with the component attached.</summary>
+    protected static T Attach<T>(string name) where T : Component => new GameObject(name).AddComponent<T>();
+
     /// <summary>From the menu into a game whose lucky panel has started the waves.</summary>
     protected void StartGame() => Do("click btn3", "wait 1");
 

@@ -49,6 +49,7 @@ namespace UnityEngine
 
         public void SetTrigger(string name) => _parameters[name] = true;
         public void SetBool(string name, bool value) => _parameters[name] = value;
+        public bool GetBool(string name) => _parameters.TryGetValue(name, out object value) && (bool)value;
     }
 
     public class Sprite : Object
