@@ -84,6 +84,8 @@ public class FigurePanelTests : Session
         Assert.Contains("GroupPlane/groupName: 冰蚀", shown);
         Assert.DoesNotContain("FigureInfoPlane/", shown);
 
+        Assert.DoesNotContain("GroupPlane/", Do("click FigureInfo/infoBtn", "show"));
+        Assert.Contains("GroupPlane/groupName: 冰蚀", Do("click FigureInfo/groupBtn", "show"));
         shown = Do("tap -8 8", "show");
         Assert.DoesNotContain("FigureInfo/", shown);
         Assert.DoesNotContain("GroupPlane/", shown);

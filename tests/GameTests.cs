@@ -21,6 +21,13 @@ public class GameTests : Session
         Vector3 first = EnemyManager.waveEnemys[0].transform.position;
         Assert.Equal(-5, first.x, 3);
         Assert.InRange(first.z, 1, 2);
+        string up = "";
+        for (int i = 0; i < 100 && !up.Contains("wave: 2"); i++)
+        {
+            up = Do("wait 0.5", "show UIUp");
+        }
+        Assert.Contains("UIUp/time: 10", up);
+        Assert.Contains("UIUp/enemyCount: 50 / 100", up);
     }
 
     [Fact]

@@ -50,6 +50,8 @@ namespace UnityEngine
         /// <summary>Exceptions thrown by scripts; each is printed, and the frame goes on as in Unity.</summary>
         public static readonly List<Exception> errors = new List<Exception>();
 
+        // A component enabled by a frame's scripts starts and updates from the next frame on; one
+        // enabled while a scene loads, at the start of a frame, from that frame.
         internal static int EnableFrame => loadingPass ? frame - 1 : frame;
 
         /// <summary>Forgets every object, scene, asset and input: a fresh start.</summary>
@@ -167,7 +169,7 @@ namespace UnityEngine
             {
                 foreach (MonoBehaviour m in Components().OfType<MonoBehaviour>())
                 {
-                    if (m.started && m.enabled && !m.destroyed && m.gameObject.activeInHierarchy)
+                    if (m.started && m.enabled && !m.destroyed && m.gameObject.activeInHierarchy && m.enableFrame < frame)
                     {
                         Send(m, message);
                     }
