@@ -53,7 +53,8 @@ public class CombatTests : Session
         UIResources.CalWood(1000);
         Do("click UIRight/challenge", "click challenge1", "click UIRight/challenge", "click challenge2");
         int coins = GameData.coins;
-        Do("wait 40", "click UILeft/harm");
+        Assert.Contains("UINums/PhysicalNum(Clone)", Do("wait 5", "show UINums"));
+        Do("wait 35", "click UILeft/harm");
         string shown = Show("UILeft");
         Assert.All(Figures, name => Assert.Contains($"figureName: {name}", shown));
         Assert.True(GameData.coins > coins);

@@ -217,6 +217,19 @@ public class FigureRuleTests : Session
 
 public class EconomyRuleTests : Session
 {
+    [Fact]
+    public void TheLuckyDrawAfterAnAdDoublesEachBonus()
+    {
+        GameData.luckyNum = 6;
+        string shown = Do("click btn3", "wait 1", "click UILucky/par/start2", "show UILucky");
+        Assert.Contains("luckyNum: 抽奖券：0", shown);
+        Assert.Equal(0, GameData.addAttack % 10);
+        Assert.Equal(0, GameData.addStrength % 4);
+        Assert.Equal(0, GameData.addAgile % 4);
+        Assert.Equal(0, GameData.addIntelligence % 4);
+        Assert.Equal(6 * 2, GameData.addAttack / 5 + System.MathF.Round(GameData.addAttackSpeed / 0.05f) + (GameData.addStrength + GameData.addAgile + GameData.addIntelligence) / 2);
+    }
+
     static T Call<T>(object target, string method, params object[] args) =>
         (T)target.GetType().GetMethod(method, BindingFlags.NonPublic | BindingFlags.Instance).Invoke(target, args);
 
