@@ -237,6 +237,7 @@ public class UIBackpack : UIBase, IPointerDownHandler, IPointerEnterHandler, IPo
             {
                 GameData.pushFigures[i].lv++; //升级属性加1
                 UpStartAttribute(GameData.pushFigures[i]); //加属性
+                GameData.pushFigures[i].UpStart();
                 if (UIManager.GetUI("FigureInfo").gameObject.activeSelf)
                 {
                     UIFigureInfo.Show2(GameData.pushFigures[i]);

@@ -63,6 +63,8 @@ public class BackpackTests : Session
         Do("touch BackpackItem#0 2");
         Assert.Equal(2, frost.lv);
         Assert.InRange(frost.strength, 20, 30);
+        Assert.Equal(frost.intelligence, frost.attackNum);
+        Assert.True(frost.attackNum > 30);
         Assert.Null(UIBackpack.GetBackpackItems()[0]);
     }
 
