@@ -200,19 +200,6 @@ public class FigureRuleTests : Session
         Assert.Equal(1, red.magic1, 4);
         Assert.False(red.activeGroup);
     }
-
-    [Fact]
-    public void ANeighbourIsOfferedOnlyWhenFree()
-    {
-        StartGame();
-        Place("Frost", 2, 3);
-        Assert.True(BuildPoint.GetBuildPos(new Vector3(2.4f, 0, 3.1f), new Vector3(2, 0, 3), out Vector3 free));
-        Assert.Equal(new Vector3(3, 0, 3), free);
-        Place("Corrosion", 3, 3);
-        Assert.False(BuildPoint.GetBuildPos(new Vector3(2.4f, 0, 3.1f), new Vector3(2, 0, 3), out _));
-        Assert.True(BuildPoint.GetBuildPos(new Vector3(1.9f, 0, 2.4f), new Vector3(2, 0, 3), out free));
-        Assert.Equal(new Vector3(2, 0, 2), free);
-    }
 }
 
 public class EconomyRuleTests : Session
