@@ -47,18 +47,12 @@ public partial class Host
             case "tap" when Point(words, out Vector2 at):
                 Tap(null, at, 1);
                 return;
-            case "hold" or "move" or "hover":
+            case "hold" or "move" or "hover" when words.Length == 2 || Point(words, out _):
                 GameObject target = null;
-                Vector2 position;
-                if (!Point(words, out position))
+                if (!Point(words, out Vector2 position))
                 {
-                    if (words.Length != 2 || (target = Shown(name)) == null)
+                    if ((target = Shown(name)) == null)
                     {
-                        if (words.Length != 2)
-                        {
-                            Say($"unknown command: {line}");
-                            Player.Step();
-                        }
                         return;
                     }
                     position = Position(target);
