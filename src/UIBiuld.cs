@@ -86,12 +86,13 @@ public class UIBiuld : UIBase
         if (UIResources.Population(GetPopulation(card.figure.quality)))
         {
             Figure spawn = Instantiate(card.figure.model, _createrPos, default(Quaternion)).GetComponent<Figure>();
-            spawn.strength += (int)GameData.addStrength;
-            spawn.agrle += (int)GameData.addAgile;
-            spawn.intelligence += (int)GameData.addIntelligence;
             spawn.figure = card.figure;
             spawn.buildPos = BuildPoint.GetCurBuildPos();
             spawn.Init();
+            spawn.strength += (int)GameData.addStrength;
+            spawn.agrle += (int)GameData.addAgile;
+            spawn.intelligence += (int)GameData.addIntelligence;
+            spawn.UpStart();
             UIBackpack.Pop(index);
             UIManager.Disable("Build");
             GameData.pushFigures.Add(spawn);

@@ -142,6 +142,16 @@ public class FigureRuleTests : Session
     }
 
     [Fact]
+    public void TheLuckyAttributeBonusesReachABuiltFigure()
+    {
+        StartGame();
+        (GameData.addStrength, GameData.addAgile, GameData.addIntelligence) = (2, 10, 3);
+        Figure figure = Place("Corrosion", 2, 3);
+        Assert.Equal((32, 20, 13, 32), (figure.strength, figure.agrle, figure.intelligence, figure.attackNum));
+        Assert.Equal(100f / 102, figure.attackSpeed, 4);
+    }
+
+    [Fact]
     public void WearingAndTakingOffEveryKindOfEquipmentRestoresTheStats()
     {
         StartGame();
