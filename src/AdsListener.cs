@@ -1,6 +1,6 @@
 /*
- * Grants a random reward when a rewarded ad finishes, whatever the ShowResult. It unregisters
- * itself first, then rolls coin, wood or population. Coin and wood scale up with every ten waves.
+ * Grants a random reward when a rewarded ad is watched to the end. It unregisters itself first,
+ * then rolls coin, wood or population. Coin and wood scale up with every ten waves.
  */
 using UnityEngine;
 using UnityEngine.Advertisements;
@@ -9,12 +9,17 @@ public class AdsListener : IUnityAdsListener
 {
     public void OnUnityAdsDidError(string message)
     {
+        Advertisement.RemoveListener(GameAds.adsListener);
     }
 
     public void OnUnityAdsDidFinish(string placementId, ShowResult showResult)
     {
         // Removes the listener stored by GameAds so it does not handle later ads.
         Advertisement.RemoveListener(GameAds.adsListener);
+        if (showResult != ShowResult.Finished)
+        {
+            return;
+        }
 
         // The weights 70, 29 and 1 give case 0 (coin) 70%, case 1 (wood) 29% and case 2
         // (population) 1%.

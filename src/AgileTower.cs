@@ -137,7 +137,7 @@ public class AgileTower : Figure
         transform.localRotation = Quaternion.Slerp(_transform.rotation, Quaternion.LookRotation(_curEnemy.transform.localPosition - _transform.localPosition), 0.5f);
 
         // 攻击冷却
-        if (_attackTime >= attackSpeed)
+        if (_attackTime >= attackSpeed && !_curEnemy.Die())
         {
             _attackTime = 0;
             GameObject bullet = _pool1.Pop();

@@ -129,8 +129,12 @@ public class CheckpointManager : MonoBehaviour
                 // Moves to the next enemy type for the following waves; index 3 wraps back to 0.
                 _enemyKeyIndex = _enemyKeys.Length - 1 > _enemyKeyIndex ? _enemyKeyIndex + 1 : 0;
 
-                // This branch spawns a single foe and does not wait. It advances the wave and
-                // starts a 30-second countdown right away, whatever skip is.
+                // This branch spawns a single foe and does not wait. Unless the wave was skipped
+                // to, it advances the wave and starts a 30-second countdown right away.
+                if (skip)
+                {
+                    yield break;
+                }
                 _wave++;
                 _waveTime = 30;
 

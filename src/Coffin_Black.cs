@@ -72,7 +72,10 @@ public class Coffin_Black : Figure
             if (GameData.pushFigures[i].figure.figureID == 7)
             {
                 GameData.pushFigures[i].magic2 -= 0.05f;
-                GameData.pushFigures[i].magic3 -= 0.5f;
+                if (lv == 3)
+                {
+                    GameData.pushFigures[i].magic3 -= 0.5f;
+                }
                 return;
             }
         }
@@ -134,7 +137,7 @@ public class Coffin_Black : Figure
         transform.localRotation = Quaternion.Slerp(_transform.rotation, Quaternion.LookRotation(_curEnemy.transform.localPosition - _transform.localPosition), 0.5f);
 
         // 攻击冷却
-        if (_attackTime >= attackSpeed)
+        if (_attackTime >= attackSpeed && !_curEnemy.Die())
         {
             _attackTime = 0;
             GameObject bullet = _pool1.Pop();

@@ -127,7 +127,7 @@ public class Corrosion : Figure
         }
         transform.localRotation = Quaternion.Slerp(_transform.rotation, Quaternion.LookRotation(_curEnemy.transform.localPosition - _transform.localPosition), .5f);
 
-        if (_attackTime >= attackSpeed)
+        if (_attackTime >= attackSpeed && !_curEnemy.Die())
         {
             _attackTime = 0;                                                                                        //重置攻击间隔
             GameObject bulletObject = _pool1.Pop();

@@ -125,7 +125,7 @@ public class CrabMonster : Figure
         //塔看着玩家
         transform.localRotation = Quaternion.Slerp(_transform.rotation, Quaternion.LookRotation(_curEnemy.transform.localPosition - _transform.localPosition), .5f);
 
-        if (_attackTime >= attackSpeed)
+        if (_attackTime >= attackSpeed && !_curEnemy.Die())
         {
             _attackTime = 0;
             _animator.SetTrigger("Attack");

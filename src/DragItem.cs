@@ -140,15 +140,16 @@ public class DragItem : MonoBehaviour {
             }else if (_itemPos.Equals("FigureBackpack")) {
                 //哪个界面拖动item,交换item
                 BackpackItem curItem = UIBackpack.GetBackpackItems()[siblingIndex];
-                if (curItem != null) {
+                if (curItem != null && curItem.itemType == ItemType.Equipment) {
                     // The source equipment slot is cleared and refilled with the backpack item,
-                    // then the backpack slot receives the dragged one.
+                    // then the backpack slot receives the dragged one. A card there stays and
+                    // nothing changes.
                     UIFigureInfo.Pop(_itemIndex);
                     UIFigureInfo.Push(curItem, _itemIndex);
 
                     UIBackpack.Pop(siblingIndex);
                     UIBackpack.Push(_item, siblingIndex);
-                }else {
+                }else if (curItem == null) {
                     UIBackpack.Push(_item, siblingIndex);
                     UIFigureInfo.Pop(_itemIndex);
                 }

@@ -52,20 +52,19 @@ public class DrawHalfCycle : MonoBehaviour {
     }
 
     private void CreateMesh() {     
-        // Two vertices per boundary line and segments + 1 lines, so segments 30 gives 62 vertices.
-        // Only even slots are written; odd slots keep the default (0,0,0), so every segment's
-        // triangles reach the local origin.
+        // Two vertices per boundary line and segments + 1 lines, so segments 30 gives 62 vertices:
+        // even slots on the outer circle, odd slots on the inner one, so the mesh is a flat ring.
         int terrainVerticesCount = segments*2 + 2;
         Vector3[] terrainVerticesArray = new Vector3[terrainVerticesCount];     //顶点数组
         float radian = angleDegree * Mathf.Deg2Rad;
         float deltaradian = radian / segments;
         // The angle starts at angleDegree and drops by angleDegree / segments per step; for
-        // example, 360 over 30 segments steps by 12° from 360° down to 0°. innerRadius is written
-        // as the y height.
+        // example, 360 over 30 segments steps by 12° from 360° down to 0°.
         for(int i = 0; i < terrainVerticesCount; i+=2) {
             float cosf = Mathf.Cos(radian);
             float sinf = Mathf.Sin(radian);
-            terrainVerticesArray[i] = new Vector3(radius * cosf, innerRadius, radius * sinf);
+            terrainVerticesArray[i] = new Vector3(radius * cosf, 0, radius * sinf);
+            terrainVerticesArray[i + 1] = new Vector3(innerRadius * cosf, 0, innerRadius * sinf);
             radian -= deltaradian;
         }
 

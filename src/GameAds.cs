@@ -30,7 +30,7 @@ public class GameAds : MonoBehaviour
         // Nothing happens while an ad is already showing or when none is ready.
         if (!Advertisement.isShowing)
         {
-            if (Advertisement.IsReady())
+            if (Advertisement.IsReady("Rewarded_Android"))
             {
                 adsListener = new AdsListener();
                 Advertisement.AddListener(adsListener);

@@ -90,6 +90,10 @@ public class Retron : MonoBehaviour
     IEnumerator Destroy()
     {
         yield return new WaitForSeconds(2);
+        for (int i = 0; i < _enemys.Count; i++)  //恢复周围怪物的速度
+        {
+            _enemys[i].SlowDown(1);
+        }
         Destroy(gameObject);
     }
 

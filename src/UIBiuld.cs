@@ -165,7 +165,7 @@ public class UIBiuld : UIBase
                 }
             }
         }
-        if (index == figure.figure.groups.Length)
+        if (index > 0 && index == figure.figure.groups.Length)
         {
             UIHint.Show2("激活[" + figure.figure.groupName + "]");
             figure.Activa();

@@ -45,16 +45,15 @@ public class UIGameOver : UIBase
 
     private void Ads()
     {
-        if (!Advertisement.isShowing && Advertisement.IsReady())
+        if (!Advertisement.isShowing && Advertisement.IsReady("Rewarded_Android"))
         {
-            GetNum(1);
             gameOverAdsListener = new GameOverAdsListener();
             Advertisement.AddListener(gameOverAdsListener);
             Advertisement.Show("Rewarded_Android");
         }
     }
 
-    private int GetNum(int num)
+    public static int GetNum(int num)
     {
         int wave = CheckpointManager.GetWave();
         int j = 0;
@@ -73,12 +72,16 @@ public class GameOverAdsListener : IUnityAdsListener
 {
     public void OnUnityAdsDidError(string message)
     {
-        
+        Advertisement.RemoveListener(UIGameOver.gameOverAdsListener);
     }
 
     public void OnUnityAdsDidFinish(string placementId, ShowResult showResult)
     {
         Advertisement.RemoveListener(UIGameOver.gameOverAdsListener);
+        if (showResult == ShowResult.Finished)
+        {
+            UIGameOver.GetNum(1);
+        }
         SceneManager.LoadScene("Menu");
     }
 

@@ -77,6 +77,10 @@ public class UIHint : UIBase
 
     public static void Show3(string content)
     {
+        if (!_instance.content3.gameObject.activeSelf)
+        {
+            _instance.content3.text = string.Empty;
+        }
         _instance.content3.gameObject.SetActive(true);
         _instance.content3.text += content;
 

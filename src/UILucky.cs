@@ -3,7 +3,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using UnityEngine.Advertisements;
 
-public class UILucky : UIBase {
+public class UILucky : UIBase, IUnityAdsListener {
     public Button start1;
     public Button start2;
     public Button exit;
@@ -47,11 +47,26 @@ public class UILucky : UIBase {
 
     private void Start2() {
         if (GameData.luckyNum == 0) { return; }
-        if (Advertisement.isShowing || !Advertisement.IsReady()) { return; }
+        if (Advertisement.isShowing || !Advertisement.IsReady("Rewarded_Android")) { return; }
+
+        Advertisement.AddListener(this);
+        Advertisement.Show("Rewarded_Android");
+    }
+
+    public void OnUnityAdsReady(string placementId) { }
+
+    public void OnUnityAdsDidError(string message) {
+        Advertisement.RemoveListener(this);
+    }
+
+    public void OnUnityAdsDidStart(string placementId) { }
+
+    public void OnUnityAdsDidFinish(string placementId, ShowResult showResult) {
+        Advertisement.RemoveListener(this);
+        if (showResult != ShowResult.Finished) { return; }
 
         results.gameObject.SetActive(true);
         GetResults(2);
-        Advertisement.Show("Rewarded_Android");
     }
 
     private void GetResults(int n) {

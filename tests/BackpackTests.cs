@@ -34,6 +34,11 @@ public class BackpackTests : Session
         Assert.Contains("attack: 50-50 <color=#00FF00>+20</color>", shown);
         Assert.Null(UIBackpack.GetBackpackItems()[4]);
 
+        UIBackpack.Push(new FigureBackpackItem(Card("Frost")), ItemType.Card);
+        Do("hold FigureBackpackItem#1", "move BackpackItem#0", "release", "wait 1");
+        Assert.IsType<FigureBackpackItem>(UIBackpack.GetBackpackItems()[0]);
+        Assert.IsType<EquiBackpackItem>(frost.items[1]);
+
         shown = Do("hold FigureBackpackItem#1", "move BackpackItem#2", "release", "show FigureInfo");
         Assert.Contains("strength: 10", shown);
         Assert.Contains("attack: 30-30", shown);

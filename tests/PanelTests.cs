@@ -1,4 +1,5 @@
 using System.Linq;
+using System.Reflection;
 using UnityEngine;
 using Xunit;
 
@@ -86,6 +87,10 @@ public class PanelTests : Session
         Assert.Contains("支持作者获得", shown);
         Assert.True(GameData.coins > coins || GameData.wood > wood || GameData.maxPopulation > population);
         Assert.False(UnityEngine.Advertisements.Advertisement.isShowing);
+
+        (coins, wood, population) = (GameData.coins, GameData.wood, GameData.maxPopulation);
+        new AdsListener().OnUnityAdsDidFinish("Rewarded_Android", UnityEngine.Advertisements.ShowResult.Skipped);
+        Assert.Equal((coins, wood, population), (GameData.coins, GameData.wood, GameData.maxPopulation));
     }
 
     [Fact]
@@ -127,6 +132,14 @@ public class GameOverTests : Session
     public void TheGameOverAdReturnsToTheMenuAndTheTicketsReachTheLuckyDraw()
     {
         PlayUntilGameOver();
+        // An ad pays its ticket only once watched: one that fails pays nothing.
+        UIGameOver gameOver = Object.FindObjectsOfType<UIGameOver>(true).Single();
+        gameOver.GetType().GetMethod("Ads", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(gameOver, null);
+        Assert.Equal(1, GameData.luckyNum);
+        UIGameOver.gameOverAdsListener.OnUnityAdsDidError("failed");
+        Do("wait 0.1");
+        Assert.Equal(1, GameData.luckyNum);
+
         Assert.Contains("UIMenu/version", Do("click GameOver/btn2", "wait 0.1", "show"));
         string shown = Do("click btn3", "wait 1", "show UILucky");
         Assert.Contains("luckyNum: 抽奖券：2", shown);

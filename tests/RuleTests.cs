@@ -34,7 +34,8 @@ public class WaveRuleTests : Session
         Assert.Contains("精英 血量：396", shown);
         Assert.Contains("BOSS 血量：3931", shown);
         Assert.Contains("特殊BOSS", shown);
-        Assert.Contains("UIUp/wave: 21", Show("UIUp"));
+        // Skipped to, the special boss wave starts no countdown of its own beside the running one.
+        Assert.Contains("UIUp/wave: 20", Show("UIUp"));
     }
 
     [Fact]
@@ -97,6 +98,12 @@ public class EnemyRuleTests : Session
         enemy.SlowDownTime(1, 0.9f);
         Assert.Equal(0.9f, enemy.GetComponent<EnemyNav>().moveSpeed, 4);
         Do("wait 1.1");
+        Assert.Equal(1, enemy.GetComponent<EnemyNav>().moveSpeed);
+
+        Attach<Retron>("Retron").Init(_frost, enemy.transform.localPosition, 0, 0.5f, false);
+        Do("wait 0.5");
+        Assert.Equal(0.5f, enemy.GetComponent<EnemyNav>().moveSpeed, 4);
+        Do("wait 2");
         Assert.Equal(1, enemy.GetComponent<EnemyNav>().moveSpeed);
     }
 
@@ -218,7 +225,14 @@ public class EconomyRuleTests : Session
     public void TheLuckyDrawAfterAnAdDoublesEachBonus()
     {
         GameData.luckyNum = 6;
-        string shown = Do("click btn3", "wait 1", "click UILucky/par/start2", "show UILucky");
+        Do("click btn3", "wait 1");
+        UILucky lucky = Object.FindObjectsOfType<UILucky>(true).Single();
+        Call<object>(lucky, "Start2");
+        lucky.OnUnityAdsDidFinish("Rewarded_Android", UnityEngine.Advertisements.ShowResult.Skipped);
+        Assert.Contains("luckyNum: 抽奖券：6", Do("wait 0.1", "show UILucky"));
+        Assert.Equal(0, GameData.addAttack + GameData.addAttackSpeed + GameData.addStrength + GameData.addAgile + GameData.addIntelligence);
+
+        string shown = Do("click UILucky/par/start2", "show UILucky");
         Assert.Contains("luckyNum: 抽奖券：0", shown);
         Assert.Equal(0, GameData.addAttack % 10);
         Assert.Equal(0, GameData.addStrength % 4);

@@ -102,7 +102,7 @@ namespace UnityEngine.Advertisements
             isShowing = false;
         }
 
-        public static bool IsReady() => true;
+        public static bool IsReady(string placementId) => true;
 
         public static void AddListener(IUnityAdsListener listener) => _listeners.Add(listener);
 
