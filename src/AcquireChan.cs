@@ -96,7 +96,7 @@ public class AcquireChan : Figure
         _buffFigure.Clear();
     }
 
-    public override void UpStart()
+    public override void UpStar()
     {
         attackNum = CalculateAttackNum(figure);
     }

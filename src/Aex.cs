@@ -71,7 +71,7 @@ public class Aex : Figure
         }
     }
 
-    public override void UpStart()
+    public override void UpStar()
     {
         CalculateAttackSpeed(100);
         attackNum = CalculateAttackNum(figure);

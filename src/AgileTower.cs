@@ -69,7 +69,7 @@ public class AgileTower : Figure
         activeGroup = false;
     }
 
-    public override void UpStart()
+    public override void UpStar()
     {
         CalculateAttackSpeed(100);
         attackNum = CalculateAttackNum(figure);

@@ -81,7 +81,7 @@ public class BuildPoint : MonoBehaviour {
         // The candidates are the four orthogonal neighbours one unit from the hit piece, at height
         // 0. For target (2,0,3) and ray (2.4,0,3.1) the squared distances are 0.97, 1.37, 1.97 and
         // 0.37, so (3,0,3) wins; the call returns false if that cell is occupied.
-        Vector3[] posical = new Vector3[4]{
+        Vector3[] positions = new Vector3[4]{
             new Vector3(target.x, 0, target.z + 1),
             new Vector3(target.x, 0, target.z - 1),
             new Vector3(target.x - 1, 0, target.z),
@@ -92,15 +92,15 @@ public class BuildPoint : MonoBehaviour {
         float minDis = 1000;
         int index = 0;
         for (int i = 0; i < 4; i++) {
-            float dis = (posical[i] - rayPos).sqrMagnitude;
+            float dis = (positions[i] - rayPos).sqrMagnitude;
             if (dis < minDis) {
                 minDis = dis;
                 index = i;
-                rePos = posical[i];
+                rePos = positions[i];
             }
         }
 
-        RaycastHit[] cast = Physics.BoxCastAll(posical[index], Vector3.one / 2, Vector3.forward, Quaternion.identity, 0);
+        RaycastHit[] cast = Physics.BoxCastAll(positions[index], Vector3.one / 2, Vector3.forward, Quaternion.identity, 0);
         if (cast.Length != 0) {
             return false;
         }
@@ -109,8 +109,8 @@ public class BuildPoint : MonoBehaviour {
     }
 
     public static void Move(Vector3 target) {
-        // isMove is set only by StarMoveFigure and is cleared below whatever happens, so each
-        // StarMoveFigure call allows exactly one Move attempt.
+        // isMove is set only by StartMoveFigure and is cleared below whatever happens, so each
+        // StartMoveFigure call allows exactly one Move attempt.
         if (_instance.isMove) {
              RaycastHit[] cast = Physics.BoxCastAll(target, Vector3.one / 2, Vector3.forward, Quaternion.identity, 0);
             if (cast.Length == 0) {
@@ -127,7 +127,7 @@ public class BuildPoint : MonoBehaviour {
         _instance.isMove = false;
     }
 
-    public static void StarMoveFigure() {
+    public static void StartMoveFigure() {
         _instance.isMove = true;
     }
 

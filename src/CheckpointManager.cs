@@ -124,7 +124,7 @@ public class CheckpointManager : MonoBehaviour
 
                 // Health is wave × 300 × ratio; at wave 20 with a ratio of 2.016 that is 12096.
                 // Coin and wood are 0, population is 1 and speed is 2.
-                CreaterBossEnemy(key[keyIndex], wave * 300 * _enemyRatio, 0, 0, 1, 2);
+                CreateBossEnemy(key[keyIndex], wave * 300 * _enemyRatio, 0, 0, 1, 2);
 
                 // Moves to the next enemy type for the following waves; index 3 wraps back to 0.
                 _enemyKeyIndex = _enemyKeys.Length - 1 > _enemyKeyIndex ? _enemyKeyIndex + 1 : 0;
@@ -154,7 +154,7 @@ public class CheckpointManager : MonoBehaviour
                 // is shown as "3931".
                 UIHint.Show3($"BOSS 血量：{(wave * 234 * _enemyRatio).ToString("F0")}\n");
 
-                StartCoroutine(CreaterEnemy(skip, wave, _enemyKeys[_enemyKeyIndex], 1));//生成大怪
+                StartCoroutine(CreateEnemy(skip, wave, _enemyKeys[_enemyKeyIndex], 1));//生成大怪
             }
             else if (wave % 5 == 0)
             {
@@ -164,7 +164,7 @@ public class CheckpointManager : MonoBehaviour
 
                 // Ten elites at one per second; for example, wave 5 with a ratio of 1.2 gives 5 ×
                 // 66 × 1.2 = 396 health each.
-                StartCoroutine(CreaterEnemy(skip, wave, _enemyKeys[_enemyKeyIndex], 10));//生成精英怪
+                StartCoroutine(CreateEnemy(skip, wave, _enemyKeys[_enemyKeyIndex], 10));//生成精英怪
             }
             else
             {
@@ -173,7 +173,7 @@ public class CheckpointManager : MonoBehaviour
 
                 // Fifty minions at one per second, so a normal wave takes about 50 seconds to
                 // place before the next countdown begins.
-                StartCoroutine(CreaterEnemy(skip, wave, _enemyKeys[_enemyKeyIndex], 50));//生成小怪
+                StartCoroutine(CreateEnemy(skip, wave, _enemyKeys[_enemyKeyIndex], 50));//生成小怪
             }
         }
         else
@@ -192,7 +192,7 @@ public class CheckpointManager : MonoBehaviour
     /// <param name="enemyKey">怪物key</param>
     /// <param name="num">生成数量</param>
     /// <returns></returns>
-    private IEnumerator CreaterEnemy(bool skip, int wave, string enemyKey, int num)
+    private IEnumerator CreateEnemy(bool skip, int wave, string enemyKey, int num)
     {
         // num counts the enemies still to place; reaching 0 ends this spawn chain.
         if (num == 0)
@@ -233,7 +233,7 @@ public class CheckpointManager : MonoBehaviour
             else
             {
                 yield return new WaitForSeconds(1);
-                StartCoroutine(CreaterEnemy(skip, wave, enemyKey, num - 1));
+                StartCoroutine(CreateEnemy(skip, wave, enemyKey, num - 1));
             }
         }
     }
@@ -320,9 +320,9 @@ public class CheckpointManager : MonoBehaviour
     /// <param name="population"></param>
     /// <param name="speed"></param>
     /// <returns></returns>
-    public static Enemy CreaterOneEnemy(string key, float hp, int coin, int wood, int population, float speed)
+    public static Enemy CreateOneEnemy(string key, float hp, int coin, int wood, int population, float speed)
     {
-        // Caller-supplied stats. The scale is not set here, and unlike CreaterEnemy this method
+        // Caller-supplied stats. The scale is not set here, and unlike CreateEnemy this method
         // adds to waveEnemys without comparing against the cap.
         Enemy enemy = EnemyManager.enemyTypesPool[key].Pop().GetComponent<Enemy>();
         enemy.gameObject.SetActive(true);
@@ -349,7 +349,7 @@ public class CheckpointManager : MonoBehaviour
     /// Places a single foe with caller-supplied stats, then may attach halo components that carry
     /// the random multipliers.
     /// </summary>
-    public static void CreaterBossEnemy(string key, float hp, int coin, int wood, int population, float speed)
+    public static void CreateBossEnemy(string key, float hp, int coin, int wood, int population, float speed)
     {
         Enemy enemy = EnemyManager.enemyTypesPool[key].Pop().GetComponent<Enemy>();
         enemy.gameObject.SetActive(true);

@@ -81,7 +81,7 @@ public class Coffin_Black : Figure
         }
     }
 
-    public override void UpStart()
+    public override void UpStar()
     {
         CalculateAttackSpeed(100);
         attackNum = CalculateAttackNum(figure);

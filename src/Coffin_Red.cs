@@ -106,7 +106,7 @@ public class Coffin_Red : Figure
         magic1 -= .3f;
     }
 
-    public override void UpStart()
+    public override void UpStar()
     {
         CalculateAttackSpeed(100);
         attackNum = CalculateAttackNum(figure);

@@ -85,7 +85,7 @@ public class Corrosion : Figure
         _edPercentTime = 1;
     }
 
-    public override void UpStart()
+    public override void UpStar()
     {
         CalculateAttackSpeed(100);
         attackNum = CalculateAttackNum(figure);

@@ -75,7 +75,7 @@ public class CrabMonster : Figure
         CalculateAttackSpeed(100);
     }
 
-    public override void UpStart()
+    public override void UpStar()
     {
         attackNum = CalculateAttackNum(figure);
     }

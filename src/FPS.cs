@@ -35,7 +35,7 @@ public class FPS : MonoBehaviour
         if (timeNow >= lastInterval + updateInterval)
         {
             // 计算帧数
-            fps = (float)frames / (timeNow - lastInterval);
+            fps = frames / (timeNow - lastInterval);
 
             // 重置变量
             frames = 0;

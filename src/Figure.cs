@@ -88,7 +88,7 @@ public class Figure : MonoBehaviour, IFigureSkill, IFigureGroup, IUpStar
     {
     }
 
-    public virtual void UpStart()
+    public virtual void UpStar()
     {
     }
     public virtual void Move()

@@ -60,7 +60,7 @@ public class Frost : Figure
         _slowDownPercent = .9f;
     }
 
-    public override void UpStart()
+    public override void UpStar()
     {
         CalculateAttackSpeed(100);
         attackNum = CalculateAttackNum(figure);

@@ -8,7 +8,7 @@ public class Insect : Figure
 
     float _skillCoolingTime;
     float _skillCurTime;
-    float _rodio;
+    float _ratio;
 
     public override void Init()
     {
@@ -16,7 +16,7 @@ public class Insect : Figure
 
         _skillCoolingTime = 20;
         _skillCurTime = _skillCoolingTime;
-        _rodio = 0.8f;
+        _ratio = 0.8f;
 
         //动画
         _animator = GetComponent<Animator>();
@@ -51,14 +51,14 @@ public class Insect : Figure
             _skillCurTime = 0;
             GameObject sObject = Instantiate(skill1);
             Retron retron = sObject.GetComponent<Retron>();
-            retron.Init(this, _curEnemy.transform.localPosition, Crit(physical2, (agrle + addAgrleNum) * 10 * physical1, physical3), _rodio,activeGroup);
+            retron.Init(this, _curEnemy.transform.localPosition, Crit(physical2, (agrle + addAgrleNum) * 10 * physical1, physical3), _ratio,activeGroup);
             AudioManager.PlayOne(skillClip);
         }
     }
 
     public override void ThreeStarSkill()
     {
-        _rodio = .7f;
+        _ratio = .7f;
     }
 
     public override void Activa()
@@ -71,7 +71,7 @@ public class Insect : Figure
         activeGroup = false;
     }
 
-    public override void UpStart()
+    public override void UpStar()
     {
         CalculateAttackSpeed(100);
         attackNum = CalculateAttackNum(figure);

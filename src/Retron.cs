@@ -6,7 +6,7 @@ public class Retron : MonoBehaviour
 {
     private Figure _figure;
     private float _damage;
-    private float _rodio = 0.5f;
+    private float _ratio = 0.5f;
     private float _skillTime = 1f;
     private float _curSkillTime = 1f;
     private List<Enemy> _enemys;
@@ -73,16 +73,16 @@ public class Retron : MonoBehaviour
             }
             else
             {
-                _enemys[i].SlowDown(_rodio);
+                _enemys[i].SlowDown(_ratio);
             }
         }
     }
 
-    public void Init(Figure figure, Vector3 pos, float damage, float rodio, bool active)
+    public void Init(Figure figure, Vector3 pos, float damage, float ratio, bool active)
     {
         _figure = figure;
         _damage = damage;
-        _rodio = rodio;
+        _ratio = ratio;
         _active = active;
         transform.localPosition = pos;
     }

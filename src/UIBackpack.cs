@@ -236,8 +236,8 @@ public class UIBackpack : UIBase, IPointerDownHandler, IPointerEnterHandler, IPo
             if (GameData.pushFigures[i].figure.figureID == figure.figureID && GameData.pushFigures[i].lv < 3)
             {
                 GameData.pushFigures[i].lv++; //升级属性加1
-                UpStartAttribute(GameData.pushFigures[i]); //加属性
-                GameData.pushFigures[i].UpStart();
+                UpStarAttribute(GameData.pushFigures[i]); //加属性
+                GameData.pushFigures[i].UpStar();
                 if (UIManager.GetUI("FigureInfo").gameObject.activeSelf)
                 {
                     UIFigureInfo.Show2(GameData.pushFigures[i]);
@@ -251,7 +251,7 @@ public class UIBackpack : UIBase, IPointerDownHandler, IPointerEnterHandler, IPo
         }
         return false;
     }
-    private void UpStartAttribute(Figure figure)
+    private void UpStarAttribute(Figure figure)
     {
         int strength = 0;
         int agile = 0;

@@ -4,7 +4,7 @@ using UnityEngine.UI;
 public class UIBiuld : UIBase
 {
     private static UIBiuld _instance;
-    private Vector3 _createrPos;
+    private Vector3 _createPos;
     public Camera gameCamera;
 
     public AudioClip placeClip;
@@ -49,7 +49,7 @@ public class UIBiuld : UIBase
     public static void Show(Vector3 pos)
     {
         bool enable = false;
-        _instance._createrPos = pos;
+        _instance._createPos = pos;
         BackpackItem[] items = UIBackpack.GetBackpackItems();
         for (int i = 0; i < items.Length; i++)
         {
@@ -85,14 +85,14 @@ public class UIBiuld : UIBase
         }
         if (UIResources.Population(GetPopulation(card.figure.quality)))
         {
-            Figure spawn = Instantiate(card.figure.model, _createrPos, default(Quaternion)).GetComponent<Figure>();
+            Figure spawn = Instantiate(card.figure.model, _createPos, default(Quaternion)).GetComponent<Figure>();
             spawn.figure = card.figure;
             spawn.buildPos = BuildPoint.GetCurBuildPos();
             spawn.Init();
             spawn.strength += (int)GameData.addStrength;
             spawn.agrle += (int)GameData.addAgile;
             spawn.intelligence += (int)GameData.addIntelligence;
-            spawn.UpStart();
+            spawn.UpStar();
             UIBackpack.Pop(index);
             UIManager.Disable("Build");
             GameData.pushFigures.Add(spawn);

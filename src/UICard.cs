@@ -304,8 +304,8 @@ public class UICard : UIBase, IPointerDownHandler, IPointerEnterHandler, IPointe
                 if (GameData.pushFigures[i].lv < 3)
                 {
                     GameData.pushFigures[i].lv++;
-                    UpStartAttribute(GameData.pushFigures[i]);
-                    GameData.pushFigures[i].UpStart();
+                    UpStarAttribute(GameData.pushFigures[i]);
+                    GameData.pushFigures[i].UpStar();
                     if (UIManager.GetUI("FigureInfo").gameObject.activeSelf)
                     {
                         UIFigureInfo.Show2(GameData.pushFigures[i]);
@@ -319,7 +319,7 @@ public class UICard : UIBase, IPointerDownHandler, IPointerEnterHandler, IPointe
         return false;
     }
 
-    void UpStartAttribute(Figure figure)
+    void UpStarAttribute(Figure figure)
     {
         int str = 0;
         int agi = 0;

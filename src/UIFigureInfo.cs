@@ -68,7 +68,7 @@ public class UIFigureInfo : UIBase, IPointerDownHandler, IPointerEnterHandler, I
 
     private void MoveFunc()
     {
-        BuildPoint.StarMoveFigure();
+        BuildPoint.StartMoveFigure();
     }
 
     private void SellFunc()
@@ -245,7 +245,7 @@ public class UIFigureInfo : UIBase, IPointerDownHandler, IPointerEnterHandler, I
         _instance.SetName(f.figureName);
         _instance.SetStart(figure.lv);
         _instance.SetAttack(figure);
-        _instance.SetSrength(figure);
+        _instance.SetStrength(figure);
         _instance.SetAgrle(figure);
         _instance.SetMainAttribute(f.mainAttribute);
         _instance.SetIntelligence(figure);
@@ -267,7 +267,7 @@ public class UIFigureInfo : UIBase, IPointerDownHandler, IPointerEnterHandler, I
         _instance.SetName(f.figureName);
         _instance.SetStart(figure.lv);
         _instance.SetAttack(figure);
-        _instance.SetSrength(figure);
+        _instance.SetStrength(figure);
         _instance.SetAgrle(figure);
         _instance.SetMainAttribute(f.mainAttribute);
         _instance.SetIntelligence(figure);
@@ -311,7 +311,7 @@ public class UIFigureInfo : UIBase, IPointerDownHandler, IPointerEnterHandler, I
         }
     }
 
-    private void SetSrength(Figure figure)
+    private void SetStrength(Figure figure)
     {
         if (figure.addStrengthNum > 0)
         {

@@ -83,7 +83,7 @@ public class UIRight : UIBase, IPointerDownHandler, IPointerEnterHandler, IPoint
             _curPopulation++;
             UIResources.CalCoin(-needCoin);
             UIResources.CalWood(-needWood);
-            CheckpointManager.CreaterOneEnemy(key, hp, coin, wood, population, speed);
+            CheckpointManager.CreateOneEnemy(key, hp, coin, wood, population, speed);
         } else {
             UIHint.Show2($"金币不足{needCoin}或木材不足{needWood}");
         }

@@ -120,7 +120,7 @@ public class SkillTests : Session
         _figure = Place("Frost", 8, 8);
         for (int i = 0; i < count; i++)
         {
-            CheckpointManager.CreaterOneEnemy("Rabbit", 1000, 0, 0, 0, 0);
+            CheckpointManager.CreateOneEnemy("Rabbit", 1000, 0, 0, 0, 0);
             EnemyManager.waveEnemys[i].transform.position = new Vector3(i, 0, 0);
         }
     }

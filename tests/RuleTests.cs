@@ -68,7 +68,7 @@ public class EnemyRuleTests : Session
     {
         StartGame();
         _frost = Place("Frost", 8, 8);
-        Enemy enemy = CheckpointManager.CreaterOneEnemy(key, hp, 30, 7, 2, 1);
+        Enemy enemy = CheckpointManager.CreateOneEnemy(key, hp, 30, 7, 2, 1);
         enemy.transform.position = new Vector3(-8, 0, -8);
         return enemy;
     }
@@ -122,7 +122,7 @@ public class EnemyRuleTests : Session
         Assert.False(enemy.gameObject.activeSelf);
         Assert.Same(enemy.gameObject, EnemyManager.enemyTypesPool["Rabbit"].Pop());
 
-        Enemy boss = CheckpointManager.CreaterOneEnemy("BullKing", 10, 0, 0, 0, 1);
+        Enemy boss = CheckpointManager.CreateOneEnemy("BullKing", 10, 0, 0, 0, 1);
         boss.InjuredMagic(_frost, 20);
         Do("wait 3.1");
         Assert.True(boss == null);

@@ -13,7 +13,7 @@ public struct HarmInfo {
 
 public interface IUpStar {
     // 升星
-    void UpStart();
+    void UpStar();
 }
 
 public interface IFigureGroup {
